@@ -83,7 +83,7 @@ public static class Scenes
         var manager = news.AddComponent<NewsManager>();
         manager.phase = "preFadingIn";
         manager.speed = 0.005f;
-        manager.audios = new[] { Clip(narration, 12), Clip("calm", 8), Clip("busy", 8), Clip("toCalm", 2), Clip("toBusy", 2) };
+        manager.audios = new[] { Clip(narration, 14), Clip("calm", 8), Clip("busy", 8), Clip("toCalm", 2), Clip("toBusy", 2) };
         manager.StartingPlane = Plane("StartingPlane");
         manager.EndingPlane = Plane("EndingPlane");
         manager.transparentLayer = Plane("transparentLayer");
