@@ -52,7 +52,7 @@ namespace UnityEngine
             mouseUp = released;
             released = false;
             foreach (GameObject g in Objects)
-                foreach (AudioSource source in g.components.OfType<AudioSource>().ToArray()) source.Advance();
+                foreach (AudioSource source in g.components.OfType<AudioSource>()) source.Advance();
             Call("FixedUpdate");
             Call("Update");
             foreach (Coroutine c in coroutines.ToArray())

@@ -18,8 +18,6 @@ namespace UnityEngine
             GameObject g = target as GameObject ?? ((Component)target).gameObject;
             g.transform.root.gameObject.persistent = true;
         }
-
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
