@@ -91,8 +91,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<MonoBehaviour> Live() =>
-            Objects.SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray())
-                .Where(b => !b.gameObject.destroyed && b.isActiveAndEnabled);
+            Objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.isActiveAndEnabled);
 
         static void Call(string message)
         {
