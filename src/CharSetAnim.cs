@@ -47,6 +47,16 @@ public class CharSetAnim : MonoBehaviour
         {
 
             nextTime = Time.time + speed;
+            // A new random animation is chosen only at frame 0, so the current one finishes
+            // first.
+            if (tag == "animHead" && tekStage==0)
+            {
+                ChooseByRarityHead();
+            }
+            if (tag == "animBody" && tekStage == 0)
+            {
+                ChooseByRarityBody();
+            }
             mainSprite.sprite = sprites[tekStage];
             // At the last frame it wraps to 0 instead of going past the end.
             if (tekStage + 2 > sprites.Length)
@@ -56,16 +66,6 @@ public class CharSetAnim : MonoBehaviour
             }
             else
             {
-                // A new random animation is chosen only at frame 0, so the current one finishes
-                // first.
-                if (tag == "animHead" && tekStage==0)
-                {
-                    ChooseByRarityHead();
-                }
-                if (tag == "animBody" && tekStage == 0)
-                {
-                    ChooseByRarityBody();
-                }
                     animationFinished = false;
                     tekStage++;
             }
