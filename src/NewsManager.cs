@@ -387,9 +387,9 @@ public class NewsManager : MonoBehaviour {
 	IEnumerator LerpMovement(GameObject init, Vector3 fin, float speed){
 		float startTime = Time.time;
 		float journeyLength = Vector3.Distance (init.transform.position, fin);
-		float distCovered = (Time.time - startTime) * speed;
-		float fracJourney = distCovered / journeyLength;
 		while (init.transform.position != fin) {
+			float distCovered = (Time.time - startTime) * speed;
+			float fracJourney = distCovered / journeyLength;
 			print ("going");
 			init.transform.position = Vector3.Lerp (init.transform.position, fin, fracJourney);
 			yield return null;
