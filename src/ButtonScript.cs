@@ -67,8 +67,8 @@ public class ButtonScript : MonoBehaviour {
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction, Mathf.Infinity);
-        // Clicks if the ray hits any 2D collider, not only this button's.
-        if (hit)
+        // Clicks only if the ray hits this button's own collider.
+        if (hit && hit.collider.gameObject == gameObject)
         {
             Debug.Log(hit.collider.gameObject.name);
             Click();
