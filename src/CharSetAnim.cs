@@ -91,19 +91,16 @@ public class CharSetAnim : MonoBehaviour
         {
          // Each set list for the rarity in use must be non-empty.
          int randomID = Random.Range(0,head0.Length);
-            sprites = new Sprite[head0[randomID].frames.Length];
             sprites = head0[randomID].frames;
         }
         if (currentRarity == 1)
         {
             int randomID = Random.Range(0, head1.Length);
-            sprites = new Sprite[head1[randomID].frames.Length];
             sprites = head1[randomID].frames;
         }
         if (currentRarity == 2)
         {
             int randomID = Random.Range(0, head2.Length);
-            sprites = new Sprite[head2[randomID].frames.Length];
             sprites = head2[randomID].frames;
         }
     }
@@ -112,19 +109,16 @@ public class CharSetAnim : MonoBehaviour
         if (currentRarity == 0)
         {
             int randomID = Random.Range(0, body0.Length);
-            sprites = new Sprite[body0[randomID].frames.Length];
             sprites = body0[randomID].frames;
         }
         if (currentRarity == 1)
         {
             int randomID = Random.Range(0, body1.Length);
-            sprites = new Sprite[body1[randomID].frames.Length];
             sprites = body1[randomID].frames;
         }
         if (currentRarity == 2)
         {
             int randomID = Random.Range(0, body2.Length);
-            sprites = new Sprite[body2[randomID].frames.Length];
             sprites = body2[randomID].frames;
         }
     }
