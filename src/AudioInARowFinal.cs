@@ -151,17 +151,17 @@ public class AudioInARowFinal : MonoBehaviour {
     {
         if (!elegido)
         {
-            bool b = false;
+            bool matched = false;
             for (int i = 0; i < bannedWords.Length; i++)
             {
                 if (bannedWords[i].rootWord == n)
                 {
                     print("bingo!");
-                    b = true;
+                    matched = true;
                     SwitchWords(i);
                 }
             }
-            if (!b)
+            if (!matched)
             {
                 print("meeeec!");
             }
