@@ -134,8 +134,8 @@ public class AudioInARow : MonoBehaviour {
                 }else if (audioSource.isPlaying)
                 {
                     // Starts fading 0.05 s before the clip ends.
-                    float fadeOutFactor = audioSource.clip.length - .05f;
-                    if (audioSource.time > fadeOutFactor)
+                    float fadeOutStart = audioSource.clip.length - .05f;
+                    if (audioSource.time > fadeOutStart)
                     {
                         StartCoroutine(FadeOutVolume(audioSource));
                     }

@@ -109,8 +109,8 @@ public class AudioInARowFinal : MonoBehaviour {
                     countAudios++;
                 }else if (audioSource.isPlaying)
                 {
-                    float fadeOutFactor = audioSource.clip.length - .05f;
-                    if (audioSource.time > fadeOutFactor)
+                    float fadeOutStart = audioSource.clip.length - .05f;
+                    if (audioSource.time > fadeOutStart)
                     {
                         StartCoroutine(FadeOutVolume(audioSource));
                     }
