@@ -64,8 +64,8 @@ public class NewsManager : MonoBehaviour {
 	/// </summary>
 	void FixedUpdate () {
 		if (phase == "preFadingIn") {
-			Material rend = StartingPlane.GetComponent<SpriteRenderer>().material;
-			rend.color = new Color (rend.color.r, rend.color.g, rend.color.b, 0);
+			Material material = StartingPlane.GetComponent<SpriteRenderer>().material;
+			material.color = new Color (material.color.r, material.color.g, material.color.b, 0);
 			phase = "startFadingIn";
 		}
 		if (phase == "startFadingIn") {
@@ -356,15 +356,15 @@ public class NewsManager : MonoBehaviour {
 
 	IEnumerator FadeInBlackPlane(GameObject plane, float fadeRate){
 		yield return new WaitForSeconds (1.5f);
-		Material rend = plane.GetComponent<SpriteRenderer>().material;
+		Material material = plane.GetComponent<SpriteRenderer>().material;
 		// The alpha step is fadeRate/10 per frame, so 0.1 takes about 100 frames and 0.3 about 34.
 		// The alpha is forced to 1 afterwards because float steps can stop short of it.
 		for (float i = 0; i< 1f; i += (fadeRate/10)) {
-			rend.color = new Color (rend.color.r, rend.color.g, rend.color.b, i);
+			material.color = new Color (material.color.r, material.color.g, material.color.b, i);
 			yield return null;
 		}
 		print ("wtffff");
-		rend.color = new Color (rend.color.r, rend.color.g, rend.color.b, 1);
+		material.color = new Color (material.color.r, material.color.g, material.color.b, 1);
 		fadedIn = true;
 		print (fadedIn);
 		yield return null;
@@ -372,14 +372,14 @@ public class NewsManager : MonoBehaviour {
 
 	IEnumerator FadeOutBlackPlane(GameObject plane, float fadeRate){
 		yield return new WaitForSeconds (2f);
-		Material rend = plane.GetComponent<SpriteRenderer>().material;
+		Material material = plane.GetComponent<SpriteRenderer>().material;
 		// With 0.5 the step is 0.05, about 20 frames. The extra 2 s wait afterwards delays
 		// fadedOut, and so delays the papers.
 		for (float i = 1; i > 0f; i -= (fadeRate/10)) {
-			rend.color = new Color (rend.color.r, rend.color.g, rend.color.b, i);
+			material.color = new Color (material.color.r, material.color.g, material.color.b, i);
 			yield return null;
 		}
-		rend.color = new Color (rend.color.r, rend.color.g, rend.color.b, 0);
+		material.color = new Color (material.color.r, material.color.g, material.color.b, 0);
 		yield return new WaitForSeconds (2f);
 		fadedOut = true;
 	}
